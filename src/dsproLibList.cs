@@ -18,18 +18,23 @@ namespace dsproLibList
             Type myType = Marshal.GetTypeFromCLSID(new Guid("0B262769-626C-4409-88CC-9BEBAB69E95E"));
             DsproApplication = (dspro.Application)Activator.CreateInstance(myType);
 
-            curr = DsproApplication.GetFirstLibraryName(libType);
-
-            // An empty name ends the enumeration.
-            while (curr != "")
+            try
             {
-                // The search starts before the last character, so a trailing backslash is skipped:
-                // "C:\lib\parts\" yields "parts\". A name without a backslash is kept whole.
-                rtn = rtn + "/" + curr.Substring(curr.LastIndexOf(@"\", curr.Length - 2) + 1);
-                curr = DsproApplication.GetNextLibraryName(libType);
-            }
+                curr = DsproApplication.GetFirstLibraryName(libType);
 
-            Marshal.FinalReleaseComObject(DsproApplication);
+                // An empty name ends the enumeration.
+                while (curr != "")
+                {
+                    // The search starts before the last character, so a trailing backslash is skipped:
+                    // "C:\lib\parts\" yields "parts\". A name without a backslash is kept whole.
+                    rtn = rtn + "/" + curr.Substring(curr.LastIndexOf(@"\", curr.Length - 2) + 1);
+                    curr = DsproApplication.GetNextLibraryName(libType);
+                }
+            }
+            finally
+            {
+                Marshal.FinalReleaseComObject(DsproApplication);
+            }
 
             if (rtn == null)
             {
@@ -45,9 +50,15 @@ namespace dsproLibList
             Type myType = Marshal.GetTypeFromCLSID(new Guid("0B262769-626C-4409-88CC-9BEBAB69E95E"));
             DsproApplication = (dspro.Application)Activator.CreateInstance(myType);
 
-            string rtn = DsproApplication.GetLastErrorString();
-
-            Marshal.FinalReleaseComObject(DsproApplication);
+            string rtn;
+            try
+            {
+                rtn = DsproApplication.GetLastErrorString();
+            }
+            finally
+            {
+                Marshal.FinalReleaseComObject(DsproApplication);
+            }
 
             return rtn;
         }
@@ -79,13 +90,19 @@ namespace dsproLibList
     
           WebResponse response = request.GetResponse();
           Stream stream = response.GetResponseStream();
-          // Decodes with the system's default code page and ignores any charset the response
-          // declares.
-          StreamReader reader = new StreamReader(stream, Encoding.Default);
-          string responseString = reader.ReadToEnd();
-    
-          stream.Close();
-          response.Close();
+          string responseString;
+          try
+          {
+              // Decodes as UTF-8 (or as a byte order mark says) and ignores any charset the
+              // response declares.
+              StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+              responseString = reader.ReadToEnd();
+          }
+          finally
+          {
+              stream.Close();
+              response.Close();
+          }
         
           return responseString;
         }
